@@ -14,7 +14,7 @@ namespace DataAccess
 
     public static class Connector
     {
-        public const string connexionString = @"Data Source = SQL5034.SmarterASP.NET; Initial Catalog = <database>;User Id = <user>; Password = <password>";
+        public static string connexionString = Environment.GetEnvironmentVariable("SCORES_CONNEXION_STRING") ?? @"Data Source = SQL5034.SmarterASP.NET; Initial Catalog = <database>;User Id = <user>; Password = <password>";
         
         /// <summary>
         /// Add a score to the db.
