@@ -143,7 +143,7 @@ public static class Scenes
         fireWave.puissance = 100;
         fireWave.FireWaveVFX = Engine.Prefab(Make("Fire FX", null, typeof(ParticleSystem)));
         fireWave.FireDingVFX = Engine.Prefab(Make("Smoke FX", null, typeof(ParticleSystem)));
-        fireWave.FireWaveAudio = Engine.Prefab(Sound("Fire wave", 10, loop: true, playOnAwake: false));
+        fireWave.FireWaveAudio = Engine.Prefab(Sound("Fire wave sound", 10, loop: true, playOnAwake: false));
         fireWave.FireDingAudio = Engine.Prefab(Sound("Fire ding", 1, playOnAwake: false));
         sol.WaveFeu = Engine.Prefab(fire);
 

@@ -79,7 +79,7 @@ public class AmbianceManagerScript : MonoBehaviour
         if (toFadeIn != null && toFadeIn.Count > 0)
         {
             toFadeIn.ForEach(x => x.Audio.FadeIn(x.VitesseTransition, x.VolumeMax));
-            toFadeIn.RemoveAll(x => x.Audio.volume == x.VolumeMax);
+            toFadeIn.RemoveAll(x => x.Audio.volume >= x.VolumeMax);
         }
 
         if (toFadeOut != null && toFadeOut.Count > 0)
