@@ -162,7 +162,9 @@ public class MainSceneTests : Game
     {
         Play();
         Run("click 6 0", "wait 60");
-        Assert.Contains("== MenuScene ==", Run("press QuitGame"));
+        var menu = Run("press QuitGame");
+        Assert.Contains("== MenuScene ==", menu);
+        Assert.Contains("Profile: Bob : 50", menu);
         Assert.Equal(50, PlayerPrefs.GetInt("currentScore"));
         Assert.Equal(50, Connector.GetBestScore("Bob").Value);
     }

@@ -220,7 +220,7 @@ namespace UnityEngine
             return prefab;
         }
 
-        /// <summary>Every object of the scene goes and the named scene is built.</summary>
+        /// <summary>Every object of the scene goes, the named scene is built and its objects start.</summary>
         public static void LoadScene(string name)
         {
             foreach (var g in objects) g.destroyed = true;
@@ -229,6 +229,16 @@ namespace UnityEngine
             sceneToLoad = null;
             CurrentScene = name;
             scenes[name]();
+            StartPending();
+        }
+
+        /// <summary>Start of each active, enabled component that has not started yet, those it makes included.</summary>
+        static void StartPending()
+        {
+            for (int i = 0; i < objects.Count; i++)
+                if (!objects[i].destroyed && objects[i].activeInHierarchy)
+                    foreach (var c in objects[i].components.ToList())
+                        if (!c.started && (!(c is Behaviour b) || b.enabled)) { c.started = true; c.Begin(); }
         }
 
         public static IEnumerable<GameObject> Live() => objects.Where(g => !g.destroyed);
@@ -245,10 +255,7 @@ namespace UnityEngine
         {
             Time.deltaTime = FixedStep * Time.timeScale;
             Time.time += Time.deltaTime;
-            for (int i = 0; i < objects.Count; i++)
-                if (!objects[i].destroyed && objects[i].activeInHierarchy)
-                    foreach (var c in objects[i].components.ToList())
-                        if (!c.started && (!(c is Behaviour b) || b.enabled)) { c.started = true; c.Begin(); }
+            StartPending();
             if (Time.timeScale > 0)
             {
                 Broadcast("FixedUpdate");
