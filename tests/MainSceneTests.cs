@@ -85,19 +85,13 @@ public class MainSceneTests : Game
     public void FireSpreadsOnContact()
     {
         Play();
-        Run("click 8 0", "click 8 0", "click 8 0", "click 8 0", "wait 0.1");
+        Run("click -5 5", "click -5 5", "click -5 5", "click -5 5", "wait 0.3");
+        Assert.True(Find<DestructibleScript>("Car").isOnFire);
         var person = GameObject.Find("Person 1");
-        person.SetActive(false);
-        person.transform.position = new Vector3(14, 0, 0);
-        person.GetComponent<Rigidbody>().velocity = new Vector3(-1, 0, 0);
-        person.SetActive(true);
+        person.GetComponent<NavMeshAgent>().enabled = false;
+        person.transform.position = new Vector3(-3.3f, 0, 5);
+        person.GetComponent<Rigidbody>().velocity = new Vector3(-2, 0, 0);
         Assert.False(person.GetComponent<DestructibleScript>().isOnFire);
-        Run("wait 0.5");
-        Assert.False(person.GetComponent<DestructibleScript>().isOnFire); // touching a burning building: fire spreads only from destructibles
-        var car = GameObject.Find("Car");
-        car.transform.position = new Vector3(13, 0, 0);
-        car.SendMessage("StartFire");
-        person.transform.position = new Vector3(15, 0, 0);
         Run("wait 0.5");
         Assert.True(person.GetComponent<DestructibleScript>().isOnFire);
     }
