@@ -239,7 +239,7 @@ namespace UnityEngine
         }
 
         public static IEnumerable<GameObject> Live() => objects.Where(g => !g.destroyed);
-        static IEnumerable<T> Active<T>() => Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
+        internal static List<T> Active<T>() => Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
 
         /// <summary>Steps the loop for that many seconds of frames.</summary>
         public static void Run(float seconds)

@@ -64,8 +64,7 @@ namespace UnityEngine
     {
         internal static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        static List<Collider> Colliders() => Engine.Live().Where(g => g.activeInHierarchy)
-            .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+        static List<Collider> Colliders() => Engine.Active<Collider>().Where(c => c.enabled).ToList();
 
         /// <summary>Hits the highest box under the ray, on a layer of the mask, within maxDistance.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
@@ -89,11 +88,8 @@ namespace UnityEngine
         /// <summary>Moves the bodies and agents, then sends the trigger and collision messages of the step.</summary>
         internal static void Simulate(float dt)
         {
-            foreach (var g in Engine.Live().Where(g => g.activeInHierarchy).ToList())
-            {
-                foreach (var body in g.components.OfType<Rigidbody>()) g.transform.position += body.velocity * dt;
-                foreach (var agent in g.components.OfType<AI.NavMeshAgent>().Where(a => a.enabled)) agent.Move(dt);
-            }
+            foreach (var body in Engine.Active<Rigidbody>()) body.transform.position += body.velocity * dt;
+            foreach (var agent in Engine.Active<AI.NavMeshAgent>().Where(a => a.enabled)) agent.Move(dt);
             var colliders = Colliders();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
