@@ -213,9 +213,12 @@ public class MainSceneTests : Game
         Play();
         Assert.True(Find<AudioSource>("Nature(Clone)").volume > 0);
         Assert.True(Find<AudioSource>("Calm town(Clone)").volume > 0);
+        var panic = Find<AmbianceManagerScript>("Ambiance manager").TownPanicAudio;
+        panic.VitesseTransition = 1;
+        panic.VolumeMax = 0.5f;
         Run("click 30 30", "wait 1.5");
         Assert.False(Exists("Calm town(Clone)"));
-        Assert.True(Find<AudioSource>("Panic town(Clone)").volume > 0);
+        Assert.InRange(Find<AudioSource>("Panic town(Clone)").volume, 0.1f, 0.52f);
         Run("click 8 0", "click 8 0", "click 8 0", "click 8 0", "wait 9.5");
         Assert.True(Exists("Ambulance(Clone)"));
         Run("wait 1.5");

@@ -67,8 +67,8 @@ public class AmbianceManagerScript : MonoBehaviour
         toFadeIn = new List<ComplexAudioSource>();
         toFadeOut = new List<ComplexAudioSource>();
 
-        _nature = new ComplexAudioSource(Instantiate(NatureAudio.Audio));
-        _bruitAmbiant = new ComplexAudioSource(Instantiate(TownCalmAudio.Audio));
+        _nature = new ComplexAudioSource(Instantiate(NatureAudio.Audio), NatureAudio.VitesseTransition, NatureAudio.VolumeMax);
+        _bruitAmbiant = new ComplexAudioSource(Instantiate(TownCalmAudio.Audio), TownCalmAudio.VitesseTransition, TownCalmAudio.VolumeMax);
 
         toFadeIn.Add(_nature);
         toFadeIn.Add(_bruitAmbiant);
@@ -96,8 +96,8 @@ public class AmbianceManagerScript : MonoBehaviour
     {
         Debug.Log("<Test");
        toFadeOut.Add(_bruitAmbiant);
-       toFadeIn.Add(new ComplexAudioSource(Instantiate(TownPanicAudio.Audio)));
-        toFadeIn.Add(new ComplexAudioSource(Instantiate(TownScreamAudio.Audio)));
+       toFadeIn.Add(new ComplexAudioSource(Instantiate(TownPanicAudio.Audio), TownPanicAudio.VitesseTransition, TownPanicAudio.VolumeMax));
+        toFadeIn.Add(new ComplexAudioSource(Instantiate(TownScreamAudio.Audio), TownScreamAudio.VitesseTransition, TownScreamAudio.VolumeMax));
 
 
     }
@@ -106,7 +106,7 @@ public class AmbianceManagerScript : MonoBehaviour
     {
         if (_ambulance == null)
         {
-            _ambulance = new ComplexAudioSource(Instantiate(AmbulanceAudio.Audio));
+            _ambulance = new ComplexAudioSource(Instantiate(AmbulanceAudio.Audio), AmbulanceAudio.VitesseTransition, AmbulanceAudio.VolumeMax);
             toFadeIn.Add(_ambulance);
 
             Invoke("StopAmbulance", 10);
@@ -123,7 +123,7 @@ public class AmbianceManagerScript : MonoBehaviour
     {
         if (_wilhelm == null || _wilhelm.Audio == null || _wilhelm.Audio.isPlaying == false)
         {
-            _wilhelm = new ComplexAudioSource(Instantiate(ScreamAudio.Audio));
+            _wilhelm = new ComplexAudioSource(Instantiate(ScreamAudio.Audio), ScreamAudio.VitesseTransition, ScreamAudio.VolumeMax);
             toFadeIn.Add(_wilhelm);
         }
     }
