@@ -83,4 +83,28 @@ public class ComponentTests
         Engine.Run(1);
         Assert.True(audio == null);
     }
+
+    [Fact]
+    public void AmbianceFadesTheCalmTownOutAtTheFirstStrikeEvenBeforeItIsFullyIn()
+    {
+        AmbianceManagerScript ambiance = null;
+        Scene(() =>
+        {
+            ComplexAudioSource Silent(string name)
+            {
+                var audio = new GameObject(name, typeof(AudioSource)).GetComponent<AudioSource>();
+                audio.volume = 0;
+                return new ComplexAudioSource(Engine.Prefab(audio), 0.3f, 0.5f);
+            }
+            ambiance = new GameObject("Ambiance").AddComponent<AmbianceManagerScript>();
+            ambiance.NatureAudio = Silent("Nature");
+            ambiance.TownCalmAudio = Silent("Calm");
+            ambiance.TownPanicAudio = Silent("Panic");
+            ambiance.TownScreamAudio = Silent("Screams");
+        });
+        Engine.Run(0.5f);
+        ambiance.FirstStrike();
+        Engine.Run(1);
+        Assert.Null(GameObject.Find("Calm(Clone)"));
+    }
 }

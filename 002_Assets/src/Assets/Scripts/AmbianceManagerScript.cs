@@ -95,6 +95,7 @@ public class AmbianceManagerScript : MonoBehaviour
     public void FirstStrike()
     {
         Debug.Log("<Test");
+       toFadeIn.Remove(_bruitAmbiant);
        toFadeOut.Add(_bruitAmbiant);
        toFadeIn.Add(new ComplexAudioSource(Instantiate(TownPanicAudio.Audio), TownPanicAudio.VitesseTransition, TownPanicAudio.VolumeMax));
         toFadeIn.Add(new ComplexAudioSource(Instantiate(TownScreamAudio.Audio), TownScreamAudio.VitesseTransition, TownScreamAudio.VolumeMax));
