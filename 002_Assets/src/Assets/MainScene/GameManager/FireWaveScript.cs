@@ -83,8 +83,8 @@ public class FireWaveScript : MonoBehaviour
         Vector3 distance = actualRB.transform.position - transform.position;
         float hDistance = Tools.Hypothenuse(distance.x, distance.z);
         hDistance /= _maxDistance;
-        float puissanceFiveight = Mathf.Lerp(puissance, 0, hDistance);
-        actualRB.AddForce(distance * (puissanceFiveight));
+        float puissanceFinale = Mathf.Lerp(puissance, 0, hDistance);
+        actualRB.AddForce(distance * (puissanceFinale));
     }
 
     public void GrowsUp(int size)
