@@ -9,7 +9,7 @@ public class ScoreManagerScript : MonoBehaviour
 
     public Text scoreText;
 
-    private bool isChoas;
+    private bool isChaos;
 
     public Animator scoreAnimator;
 
@@ -27,8 +27,8 @@ public class ScoreManagerScript : MonoBehaviour
             Invoke("EndScoreAnim", 0.1f);
             
 
-			if (musiqueManager != null && actualScore > 1000 && !isChoas) {
-				isChoas = true;
+			if (musiqueManager != null && actualScore > 1000 && !isChaos) {
+				isChaos = true;
 				musiqueManager.SendMessage ("StartChaos", SendMessageOptions.DontRequireReceiver);
 			}
 
